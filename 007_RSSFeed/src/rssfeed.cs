@@ -287,6 +287,8 @@ namespace RSSFeed
                 // with this object in event
                 readFinishHandler(new FeedEventArgs(this));
             }
+            // Frees the connection; unclosed responses use up the connections to one server.
+            myResp.Close();
         }
         
         /// <summary>
