@@ -172,7 +172,17 @@ namespace Funct
 				return true;
 		}
 
+		/* Remove a feed from the feed manager, undoing AddFeed: it is no
+		 * longer retrieved and its finished reads are no longer scored
+		 */
+		public bool RemoveFeed(RssFeed feed)
+		{
+				if(!this.Feeds.Remove(feed)) return false;
 
+				feed.RssFeedReadFinish -= new RssFeedEvent(this.RssFeedReadFinish);
+
+				return true;
+		}
 
 		#endregion
 

@@ -126,13 +126,9 @@ namespace NewsSifter
         {
             IFormatter formatter = new SoapFormatter();
             Stream stream = new FileStream("options.ini", FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
-            formatter.Serialize(stream, AutoDial);
-            formatter.Serialize(stream, Filtered);
-            formatter.Serialize(stream, AutoGetHeaders);
-            formatter.Serialize(stream, AutoGetMinutes);
-            formatter.Serialize(stream, MinimizeOnClose);
-            formatter.Serialize(stream, CategorizeResults);
-            formatter.Serialize(stream, GetCatItems());
+            // One envelope holding all seven values, in the order Deserialize reads them.
+            formatter.Serialize(stream, new object[] { AutoDial, Filtered, AutoGetHeaders, AutoGetMinutes,
+                MinimizeOnClose, CategorizeResults, GetCatItems() });
             stream.Close();
         }
 
@@ -143,13 +139,14 @@ namespace NewsSifter
                 IFormatter formatter = new SoapFormatter();
                 Stream stream = new FileStream("options.ini", FileMode.Open, FileAccess.ReadWrite, FileShare.Read);
                                 
-                AutoDial = (bool) formatter.Deserialize(stream);
-                Filtered = (bool) formatter.Deserialize(stream);
-                AutoGetHeaders = (bool)formatter.Deserialize(stream);
-                AutoGetMinutes = (int)formatter.Deserialize(stream); 
-                MinimizeOnClose = (bool)formatter.Deserialize(stream); 
-                CategorizeResults = (bool) formatter.Deserialize(stream);
-                object[] obj = (object[])formatter.Deserialize(stream);
+                object[] values = (object[])formatter.Deserialize(stream);
+                AutoDial = (bool) values[0];
+                Filtered = (bool) values[1];
+                AutoGetHeaders = (bool)values[2];
+                AutoGetMinutes = (int)values[3]; 
+                MinimizeOnClose = (bool)values[4]; 
+                CategorizeResults = (bool) values[5];
+                object[] obj = (object[])values[6];
                 CatListBox.Items.Clear();
                 CatListBox.Items.AddRange(obj);
                 stream.Close();

@@ -32,10 +32,13 @@ namespace NewsSifter
             this._readColumn = new System.Windows.Forms.ColumnHeader();
             this._nameColumn = new System.Windows.Forms.ColumnHeader();
             this._dateColumn = new System.Windows.Forms.ColumnHeader();
+            this._listMenu = new System.Windows.Forms.ContextMenuStrip();
+            this._getHeadersMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.SuspendLayout();
             // 
             // listView1
             // 
+            this.listView1.ContextMenuStrip = this._listMenu;
             this.listView1.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
             this._readColumn,
             this._nameColumn,
@@ -73,6 +76,17 @@ namespace NewsSifter
             // 
             this._dateColumn.Text = "Date";
             // 
+            // _listMenu
+            // 
+            this._listMenu.Items.Add(this._getHeadersMenuItem);
+            this._listMenu.Name = "_listMenu";
+            // 
+            // _getHeadersMenuItem
+            // 
+            this._getHeadersMenuItem.Name = "_getHeadersMenuItem";
+            this._getHeadersMenuItem.Text = "Get Headers";
+            this._getHeadersMenuItem.Click += new System.EventHandler(this.getHeadersMenuItem_Click);
+            // 
             // RssFeedControl
             // 
             this.Controls.Add(this.listView1);
@@ -87,5 +101,7 @@ namespace NewsSifter
         private System.Windows.Forms.ColumnHeader _readColumn;
         private System.Windows.Forms.ColumnHeader _nameColumn;
         private System.Windows.Forms.ColumnHeader _dateColumn;
+        private System.Windows.Forms.ContextMenuStrip _listMenu;
+        private System.Windows.Forms.ToolStripMenuItem _getHeadersMenuItem;
     }
 }

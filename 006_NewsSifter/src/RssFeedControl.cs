@@ -75,6 +75,10 @@ namespace NewsSifter
                 OnShowArticle(new EventArgs<RssHeader>(rss.RssHeader));
             }
         }
+        private void getHeadersMenuItem_Click(object sender, EventArgs e)
+        {
+            OnGetHeaders(new EventArgs<List<RssFeed>>(Feeds));
+        }
         /// <summary>
         /// Reports (column index, new width) so listeners can store it. Columns are Read 0, Name 1,
         /// Date 2, so dragging Name to 500 raises (1, 500).
