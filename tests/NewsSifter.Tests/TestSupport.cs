@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using Xunit;
 
@@ -20,6 +21,7 @@ namespace NewsSifter.Tests
         /// </summary>
         public static string NewWorkingFolder()
         {
+            UiThread.Post(delegate { });
             string folder = Path.Combine(Path.GetTempPath(), "newssifter-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             File.Copy(Path.Combine(Output, "words.jan"), Path.Combine(folder, "words.jan"));
@@ -45,12 +47,12 @@ namespace NewsSifter.Tests
             }
         }
 
-        public static void WaitUntil(Func<bool> condition)
+        public static void WaitUntil(Func<bool> condition, [CallerFilePath] string file = "", [CallerLineNumber] int line = 0)
         {
             DateTime end = DateTime.Now.AddSeconds(20);
             while (!Holds(condition))
             {
-                Assert.True(DateTime.Now < end, "timed out");
+                Assert.True(DateTime.Now < end, "timed out waiting at " + Path.GetFileName(file) + ":" + line);
                 Thread.Sleep(50);
             }
         }
@@ -64,6 +66,7 @@ namespace NewsSifter.Tests
         private readonly HttpListener _listener = new HttpListener();
         private readonly Dictionary<string, KeyValuePair<string, byte[]>> _bodies = new Dictionary<string, KeyValuePair<string, byte[]>>();
         public readonly string Root;
+        public readonly List<string> Requested = new List<string>();
 
         public FeedServer()
         {
@@ -97,8 +100,12 @@ namespace NewsSifter.Tests
                 {
                     HttpListenerContext context = _listener.GetContext();
                     KeyValuePair<string, byte[]> body;
+                    string path = context.Request.Url.AbsolutePath.TrimStart('/');
                     lock (_bodies)
-                        _bodies.TryGetValue(context.Request.Url.AbsolutePath.TrimStart('/'), out body);
+                    {
+                        Requested.Add(path);
+                        _bodies.TryGetValue(path, out body);
+                    }
                     if (body.Value == null)
                         context.Response.StatusCode = 404;
                     else

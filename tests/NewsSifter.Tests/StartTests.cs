@@ -1,0 +1,61 @@
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Xunit;
+
+namespace NewsSifter.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void StartShowsATabPerFeedAndGetHeadersListsTheirItems()
+        {
+            using (FeedServer server = new FeedServer())
+            {
+                ProgramRun.Prepare("Tech", server.Add("rss20.xml", TestSupport.SampleFeed("rss20.xml")),
+                    "Science", server.Add("rss10.xml", TestSupport.SampleFeed("rss10.xml")),
+                    "Local", server.Add("scriptingnews.xml", TestSupport.SampleFeed("scriptingnews.xml")));
+                using (Options saved = new Options())
+                {
+                    saved.AutoGetHeaders = false;
+                    saved.Serialize();
+                }
+
+                using (ProgramRun run = new ProgramRun())
+                {
+                    TabControl tabs = run.Control<TabControl>("_tabs");
+                    Dictionary<string, ListView> lists = run.Get(() =>
+                    {
+                        Dictionary<string, ListView> byTitle = new Dictionary<string, ListView>();
+                        foreach (TabPage tab in tabs.TabPages)
+                            byTitle[tab.Text] = (ListView)tab.Controls.Find("listView1", true)[0];
+                        return byTitle;
+                    });
+                    Assert.Equal(new[] { "Local", "Science", "Tech" }, new SortedSet<string>(lists.Keys));
+                    Assert.Empty(server.Requested);
+
+                    run.Do(() => run.Control<Button>("_getHeadersButton").PerformClick());
+
+                    TestSupport.WaitUntil(() => run.Get(() => lists["Tech"].Items.Count == 3
+                        && lists["Science"].Items.Count == 2 && lists["Local"].Items.Count == 2));
+                    Assert.Equal("Comet visible this week", run.Get(() => lists["Science"].Items[0].SubItems[1].Text));
+                }
+            }
+        }
+
+        [Fact]
+        public void TrayOpenBringsTheWindowBackAndExitEndsTheProgram()
+        {
+            ProgramRun.Prepare();
+            using (ProgramRun run = new ProgramRun())
+            {
+                run.Do(() => run.Window.Hide());
+
+                run.Do(() => run.TrayItem("openNewsSifterToolStripMenuItem").PerformClick());
+
+                Assert.True(run.Get(() => run.Window.Visible));
+                run.Exit();
+                Assert.True(run.Window.IsDisposed || !run.Window.Visible);
+            }
+        }
+    }
+}
