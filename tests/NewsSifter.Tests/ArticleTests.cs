@@ -63,6 +63,15 @@ namespace NewsSifter.Tests
                 Assert.Equal("Open source database adds replication", run.Get(() => ((RssDetails)tabs.SelectedTab).Text));
                 Assert.Equal("Yes", run.Get(() => list.Items[1].Text));
                 TestSupport.WaitUntil(() => new Database().NumLiked() == 1);
+
+                // The close icon sits at the right end of the article's tab.
+                run.Do(() =>
+                {
+                    Rectangle tab = tabs.GetTabRect(1);
+                    ProgramRun.Raise(tabs, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1,
+                        tab.Right - 9, tab.Y + tab.Height / 2, 0));
+                });
+                Assert.Equal(1, run.Get(() => tabs.TabCount));
             }
         }
 

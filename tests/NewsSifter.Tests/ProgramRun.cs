@@ -119,16 +119,19 @@ namespace NewsSifter.Tests
         }
 
         /// <summary>
-        /// Answers the next message box with the button of that text.
+        /// Answers the next message box with the button of that text and returns its message.
         /// </summary>
-        public static void AnswerMessageBox(string button)
+        public static string AnswerMessageBox(string button)
         {
+            string message = null;
             Answer("MessageBoxForm", box =>
             {
+                message = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
                 foreach (Control control in box.Controls)
                     if (control is Button && control.Text.Replace("&", "") == button)
                         ((Button)control).PerformClick();
             });
+            return message;
         }
 
         public static void AnswerQuestion(string answer)

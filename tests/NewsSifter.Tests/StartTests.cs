@@ -7,11 +7,15 @@ namespace NewsSifter.Tests
     public class StartTests
     {
         [Fact]
-        public void StartShowsATabPerFeedAndGetHeadersListsTheirItems()
+        public void StartShowsATabPerFeedAndGetHeadersListsTheirItemsAndReportsTheUnreachable()
         {
+            string unreachable;
+            using (FeedServer closed = new FeedServer())
+                unreachable = closed.Root + "rss.xml";
             using (FeedServer server = new FeedServer())
             {
-                ProgramRun.Prepare("Tech", server.Add("rss20.xml", TestSupport.SampleFeed("rss20.xml")),
+                ProgramRun.Prepare("Dead", unreachable,
+                    "Tech", server.Add("rss20.xml", TestSupport.SampleFeed("rss20.xml")),
                     "Science", server.Add("rss10.xml", TestSupport.SampleFeed("rss10.xml")),
                     "Local", server.Add("scriptingnews.xml", TestSupport.SampleFeed("scriptingnews.xml")));
                 using (Options saved = new Options())
@@ -30,10 +34,11 @@ namespace NewsSifter.Tests
                             byTitle[tab.Text] = (ListView)tab.Controls.Find("listView1", true)[0];
                         return byTitle;
                     });
-                    Assert.Equal(new[] { "Local", "Science", "Tech" }, new SortedSet<string>(lists.Keys));
+                    Assert.Equal(new[] { "Dead", "Local", "Science", "Tech" }, new SortedSet<string>(lists.Keys));
                     Assert.Empty(server.Requested);
 
                     run.Do(() => run.Control<Button>("_getHeadersButton").PerformClick());
+                    Assert.Equal("Unable to connect to Dead.", ProgramRun.AnswerMessageBox("OK"));
 
                     TestSupport.WaitUntil(() => run.Get(() => lists["Tech"].Items.Count == 3
                         && lists["Science"].Items.Count == 2 && lists["Local"].Items.Count == 2));
