@@ -13,7 +13,7 @@ namespace System.Data.OleDb
         LongVarChar = 201
     }
 
-    public sealed class OleDbConnection : IDisposable
+    public sealed class OleDbConnection
     {
         internal readonly SqliteConnection Inner = new SqliteConnection();
         private string _connectionString;
@@ -38,11 +38,6 @@ namespace System.Data.OleDb
         public void Open()
         {
             Inner.Open();
-        }
-
-        public void Dispose()
-        {
-            Inner.Dispose();
         }
     }
 
