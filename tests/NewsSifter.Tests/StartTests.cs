@@ -37,6 +37,11 @@ namespace NewsSifter.Tests
                     Assert.Equal(new[] { "Dead", "Local", "Science", "Tech" }, new SortedSet<string>(lists.Keys));
                     Assert.Empty(server.Requested);
 
+                    // A tab's own "Get Headers" item retrieves that tab's feed alone.
+                    run.Do(() => ((ToolStripMenuItem)ProgramRun.Field(lists["Tech"].Parent, "_getHeadersMenuItem")).PerformClick());
+                    TestSupport.WaitUntil(() => run.Get(() => lists["Tech"].Items.Count) == 3);
+                    Assert.Equal(new[] { "rss20.xml" }, server.Requested);
+
                     run.Do(() => run.Control<Button>("_getHeadersButton").PerformClick());
                     Assert.Equal("Unable to connect to Dead.", ProgramRun.AnswerMessageBox("OK"));
 
