@@ -184,7 +184,7 @@ namespace NewsSifter
         }
 
         /// <summary>
-        /// Set between MouseDown and MouseUp; a drag can only start while it is true.
+        /// Set at MouseDown and cleared at MouseUp or when a drag starts; a drag can only start while it is true.
         /// </summary>
         bool _mouseDown;
         private void listView1_MouseUp(object sender, MouseEventArgs e)
@@ -206,7 +206,10 @@ namespace NewsSifter
                     if (listView1.SelectedItems != null
                         && listView1.SelectedItems.Count > 0
                         && listView1.SelectedItems.Count == 1)
+                    {
+                        _mouseDown = false;
                         DoDragDrop(listView1.SelectedItems[0].Tag, DragDropEffects.Move);
+                    }
                 }
             }
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 using DataBase;
@@ -116,6 +117,40 @@ namespace NewsSifter.Tests
                 Assert.Equal("Tech News", football.CategoryID);
                 Assert.Equal("Tech News", run.Get(() => football.GetTreeItem().Parent.Text));
                 TestSupport.WaitUntil(() => ((CategoryWeight)new Database().GetCategoryWeights("football")[0]).ID == "Tech News");
+            }
+        }
+
+        /// <summary>
+        /// Drags with the X server's pointer, as a user's mouse does: press on the row, move onto
+        /// the category's node in steps, release.
+        /// </summary>
+        private static void DragWithMouse(ProgramRun run, int row, string category)
+        {
+            ListView list = run.Control<ListView>("listView1");
+            TreeView tree = run.Control<TreeView>("_categoryTree");
+            Point from = run.Get(() => list.PointToScreen(new Point(list.Items[row].Bounds.X + 60, list.Items[row].Bounds.Y + 5)));
+            Point to = run.Get(() => tree.PointToScreen(new Point(tree.Nodes[category].Bounds.X + 5, tree.Nodes[category].Bounds.Y + 5)));
+            string moves = "";
+            for (int step = 1; step <= 5; step++)
+                moves += string.Format(" mousemove {0} {1} sleep 0.1", from.X + (to.X - from.X) * step / 5, from.Y + (to.Y - from.Y) * step / 5);
+            Process.Start("xdotool", string.Format("mousemove {0} {1} mousedown 1 sleep 0.2{2} mouseup 1", from.X, from.Y, moves)).WaitForExit();
+        }
+
+        [Fact]
+        public void ArticlesDraggedWithTheMouseOneAfterAnotherLandUnderTheirCategories()
+        {
+            using (FeedServer server = new FeedServer())
+            using (ProgramRun run = StartWithTechFeed(server))
+            {
+                ListView list = run.Control<ListView>("listView1");
+                RssLVItem football = run.Get(() => (RssLVItem)list.Items[2].Tag);
+                RssLVItem database = run.Get(() => (RssLVItem)list.Items[1].Tag);
+
+                DragWithMouse(run, 2, "Tech News");
+                TestSupport.WaitUntil(() => run.Get(() => football.GetTreeItem().Parent.Text) == "Tech News");
+                DragWithMouse(run, 1, "Entertainment");
+                TestSupport.WaitUntil(() => run.Get(() => database.GetTreeItem().Parent.Text) == "Entertainment");
+                TestSupport.WaitUntil(() => ((CategoryWeight)new Database().GetCategoryWeights("database")[0]).ID == "Entertainment");
             }
         }
 
