@@ -72,6 +72,7 @@ namespace NewsSifter
             _treeImages.Images.Add(new Bitmap(16, 16));
             _treeImages.Images.Add(new Bitmap(16, 16));
             _functionality.FeedFinished += new ArticlesToAdd(Functionality_FeedFinished);
+            Application.ApplicationExit += new EventHandler(Application_ApplicationExit);
             _options.Apply += new EventHandler(Options_Apply);
             _options.CleanDB += delegate { _functionality.ClearDatabase(); };
             _options.DCleanDB += delegate { _functionality.DeepCleanDatabase(); };
@@ -113,10 +114,19 @@ namespace NewsSifter
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
             base.OnFormClosed(e);
-            if (_functionality.StartedConnection)
-                Functionality.InternetDisconnect();
             if (e.CloseReason != CloseReason.ApplicationExitCall)
                 new ExitApplicationCommand().Do();
+        }
+
+        /// <summary>
+        /// Every ending passes Application.Exit, which raises ApplicationExit once, under Mono too,
+        /// where FormClosed is not raised on exit; a connection the program dialled is hung up here.
+        /// </summary>
+        private void Application_ApplicationExit(object sender, EventArgs e)
+        {
+            Application.ApplicationExit -= new EventHandler(Application_ApplicationExit);
+            if (_functionality.StartedConnection)
+                Functionality.InternetDisconnect();
         }
 
         private void AddFeed(RssFeed feed)

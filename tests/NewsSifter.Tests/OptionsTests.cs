@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using DataBase;
 using Funct;
@@ -193,6 +194,40 @@ namespace NewsSifter.Tests
                     run.Window.Close();
                 });
                 TestSupport.WaitUntil(() => run.Ended);
+            }
+        }
+
+        [Theory]
+        [InlineData(true, true, 1)]
+        [InlineData(false, true, 1)]
+        [InlineData(false, false, 0)]
+        public void TheConnectionTheProgramDialledIsHungUpOnceWhenItEnds(bool minimizeOnClose, bool dialled, int hangUps)
+        {
+            ProgramRun.Prepare();
+            using (Options saved = new Options())
+            {
+                saved.MinimizeOnClose = minimizeOnClose;
+                saved.Serialize();
+            }
+            using (ProgramRun run = new ProgramRun())
+            {
+                // This machine is online, so the program never dials itself; the connection is marked as its own.
+                typeof(Functionality).GetField("startedConnect", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .SetValue(ProgramRun.Field(run.Window, "_functionality"), dialled);
+
+                // With MinimizeOnClose only the tray's Exit ends the program.
+                string printed = NativeStandardError.During(() =>
+                {
+                    if (minimizeOnClose)
+                        run.Exit();
+                    else
+                    {
+                        run.Do(() => run.Window.Close());
+                        TestSupport.WaitUntil(() => run.Ended);
+                    }
+                });
+
+                Assert.Equal(hangUps, printed.Split(new[] { "hanging up the connection" }, System.StringSplitOptions.None).Length - 1);
             }
         }
     }

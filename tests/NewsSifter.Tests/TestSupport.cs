@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
 using System.Threading;
 using Xunit;
 
@@ -55,6 +56,39 @@ namespace NewsSifter.Tests
                 Assert.True(DateTime.Now < end, "timed out waiting at " + Path.GetFileName(file) + ":" + line);
                 Thread.Sleep(50);
             }
+        }
+    }
+
+    /// <summary>
+    /// Sends the process's standard error, where the native stand-ins write, to a file for a while.
+    /// </summary>
+    internal static class NativeStandardError
+    {
+        [DllImport("libc")] private static extern int dup(int fd);
+        [DllImport("libc")] private static extern int dup2(int fd, int to);
+        [DllImport("libc")] private static extern int close(int fd);
+
+        /// <summary>
+        /// Runs the action and returns what was written to standard error meanwhile.
+        /// </summary>
+        public static string During(Action action)
+        {
+            string path = Path.GetTempFileName();
+            int saved = dup(2);
+            using (FileStream file = new FileStream(path, FileMode.Open, FileAccess.Write, FileShare.ReadWrite))
+            {
+                dup2((int)file.SafeFileHandle.DangerousGetHandle(), 2);
+                try
+                {
+                    action();
+                }
+                finally
+                {
+                    dup2(saved, 2);
+                    close(saved);
+                }
+            }
+            return File.ReadAllText(path);
         }
     }
 
