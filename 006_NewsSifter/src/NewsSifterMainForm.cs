@@ -25,7 +25,9 @@ namespace NewsSifter
             // This must run before any window is created.
             Application.SetCompatibleTextRenderingDefault(false);
 
-            Application.Run(new NewsSifterApplicationContext());
+            // Disposing the context removes the tray icon once the message loop has ended.
+            using (NewsSifterApplicationContext context = new NewsSifterApplicationContext())
+                Application.Run(context);
         }
     }
     public class NewsSifterApplicationContext  : ApplicationContext
@@ -44,6 +46,13 @@ namespace NewsSifter
         {
             _cmd.HideNotifier();
             base.ExitThreadCore();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _cmd.Dispose();
+            base.Dispose(disposing);
         }
     }
 

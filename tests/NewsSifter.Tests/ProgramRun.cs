@@ -42,8 +42,8 @@ namespace NewsSifter.Tests
         {
             UiThread.Post(delegate()
             {
-                _context = new NewsSifterApplicationContext();
-                Application.Run(_context);
+                using (_context = new NewsSifterApplicationContext())
+                    Application.Run(_context);
                 _ended.Set();
             });
             TestSupport.WaitUntil(() => _context != null && Find<NewsSifterMainForm>().Visible);

@@ -65,6 +65,9 @@ namespace NewsSifter.Tests
                 Assert.True(run.Get(() => run.Window.Visible));
                 run.Exit();
                 Assert.True(run.Window.IsDisposed || !run.Window.Visible);
+                // The context, disposed once the loop has ended, takes the icon out of the tray.
+                object command = ProgramRun.Field(ProgramRun.Field(run, "_context"), "_cmd");
+                Assert.False(((NotifyIcon)ProgramRun.Field(command, "_trayIcon")).Visible);
             }
         }
     }
