@@ -88,7 +88,9 @@ namespace NewsSifter.Tests
                     close(saved);
                 }
             }
-            return File.ReadAllText(path);
+            string written = File.ReadAllText(path);
+            File.Delete(path);
+            return written;
         }
     }
 
