@@ -48,8 +48,10 @@ namespace NewsSifter.Tests
             });
             TestSupport.WaitUntil(() => _context != null && Find<NewsSifterMainForm>().Visible);
             Window = Find<NewsSifterMainForm>();
-            // The splash has faded out on its own thread before the test goes on.
-            TestSupport.WaitUntil(() => !SplashScreen<SplashScreen>.Instance.SplashScreenForm.Visible);
+            // The splash has faded out and its thread's loop has ended before the test goes on: under Mono,
+            // a loop still running when the program ends keeps ApplicationExit from being raised.
+            SplashScreen<SplashScreen> splash = SplashScreen<SplashScreen>.Instance;
+            TestSupport.WaitUntil(() => Field(splash, "_workThread") == null && !splash.SplashScreenForm.Modal);
         }
 
         public bool Ended
@@ -103,7 +105,7 @@ namespace NewsSifter.Tests
         }
 
         /// <summary>
-        /// Waits for a dialog of the given type name, then acts on it on its thread.
+        /// Waits for a dialog of the given type name, acts on it on its thread, then waits for its modal loop to end.
         /// </summary>
         public static void Answer(string typeName, Action<Form> act)
         {
@@ -116,6 +118,8 @@ namespace NewsSifter.Tests
                 return dialog != null;
             });
             dialog.Invoke(new Action(() => act(dialog)));
+            // Under Mono, an exit made while its modal loop still runs would leave the program's own loop running.
+            TestSupport.WaitUntil(() => !dialog.Modal);
         }
 
         /// <summary>
@@ -202,6 +206,9 @@ namespace NewsSifter.Tests
         {
             System.Collections.Concurrent.BlockingCollection<Action> work = new System.Collections.Concurrent.BlockingCollection<Action>();
             ManualResetEvent ready = new ManualResetEvent(false);
+            // Without an input method Xlib keeps no event filters, which Mono's X11 driver otherwise changes
+            // on one UI thread while another reads events (a native crash in XFilterEvent).
+            Environment.SetEnvironmentVariable("MONO_WINFORMS_XIM_STYLE", "disabled");
             Thread thread = new Thread(delegate()
             {
                 new Control().CreateControl();
