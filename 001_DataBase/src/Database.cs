@@ -85,8 +85,8 @@ namespace DataBase
 
 			this.batchUpdate = false;
 
-			// Any failure while opening or loading is swallowed, leaving the tables and adapters
-			// unset, so later calls fail on null references.
+			// A failure while opening or loading is passed on to the caller, so no half set up
+			// database is used.
 			try
 			{
 				this.database.Open( );
@@ -217,15 +217,23 @@ namespace DataBase
 
 			catch
 			{
+				throw;
 			}
 
 		}
 
 		~Database()
 		{
-			// The finalizer flushes pending batched changes; if the constructor failed, the
-			// adapters are null and the flush throws.
-			this.BatchUpdate = false;
+			// The finalizer flushes pending batched changes. The connection may already be
+			// finalized, and the adapters are null if the constructor failed, so a failed flush is
+			// dropped rather than ending the process.
+			try
+			{
+				this.BatchUpdate = false;
+			}
+			catch
+			{
+			}
 		}
 
 		private static string EscapeFilterValue(string value)
@@ -339,9 +347,14 @@ namespace DataBase
 			if(result == null || result.Length == 0)
 				return false;
 
-			// This changes only the in-memory row; nothing is written until a later Update call,
-			// such as turning BatchUpdate off.
+			// While batching is on, the change is written when BatchUpdate is turned off.
 			result[0]["CategoryID"] = id;
+
+			if(!this.batchUpdate)
+			{
+				articleAdapter.Update(dataset, "Articles");
+				articleTable.AcceptChanges();
+			}
 
 			return true;
 		}

@@ -32,8 +32,18 @@ namespace NewsSifter.Tests
             Assert.True(next.ArticleRead("Comet visible this week"));
             Assert.False(next.ArticleRead("Another article"));
             Assert.Equal("Science", next.ArticleCategory("Comet visible this week"));
+            Assert.True(next.ChangeArticleCategory("Comet visible this week", "Space"));
+            Assert.Equal("Space", new Database().ArticleCategory("Comet visible this week"));
             Assert.Equal(new object[] { new CategoryWeight("Science", 4), new CategoryWeight("Tech", 1) },
                 next.GetCategoryWeights("comet").ToArray());
+        }
+
+        [Fact]
+        public void AMissingDataFileIsReportedWhenTheDatabaseIsMade()
+        {
+            System.IO.File.Delete(System.IO.Path.Combine(TestSupport.NewWorkingFolder(), "words.jan"));
+
+            Assert.ThrowsAny<System.Exception>(() => new Database());
         }
 
         [Fact]
