@@ -192,6 +192,7 @@ namespace RSSFeed
 						MessageBox.Show(uri+" Invalid File format.");
                         URI = "";
 						headers = new ArrayList();
+						sr.Close();
 						return;
 					}
 					// remove URL=
@@ -204,6 +205,8 @@ namespace RSSFeed
 				{
 					// oeps - lets send a message then
 					MessageBox.Show(uri+" Invalid shortcut!");
+					URI = "";
+					headers = new ArrayList();
 				}
 				// close the stream
 				sr.Close();
@@ -253,42 +256,50 @@ namespace RSSFeed
                 myResp = (HttpWebResponse)myReq.GetResponse();
                 counter++;
             } while (myResp.StatusCode != HttpStatusCode.OK && counter < 5);
-            if (counter > 5)
+            if (myResp.StatusCode != HttpStatusCode.OK)
             {
+                myResp.Close();
                 MessageBox.Show("Error: couldn't find " + URI + ".  Too many redirections.");
                 return;
             }
 
-            // get the stream
-            Stream s = myResp.GetResponseStream();
-            // get encoding-type
-            String HttpReturnCOntent = myResp.Headers["Content-Encoding"];
-            if (HttpReturnCOntent != null)
+            // Frees the connection however reading ends; unclosed responses use up the connections
+            // to one server.
+            try
             {
-                // Encoding names are compared in lower case, so "GZIP" also matches. Any other
-                // encoding is read as-is.
-                HttpReturnCOntent = HttpReturnCOntent.ToLower();
-                // do we have zipped data?
-                if (HttpReturnCOntent == "gzip")
+                // get the stream
+                Stream s = myResp.GetResponseStream();
+                // get encoding-type
+                String HttpReturnCOntent = myResp.Headers["Content-Encoding"];
+                if (HttpReturnCOntent != null)
                 {
-                    s = new GZipInputStream(s);
+                    // Encoding names are compared in lower case, so "GZIP" also matches. Any other
+                    // encoding is read as-is.
+                    HttpReturnCOntent = HttpReturnCOntent.ToLower();
+                    // do we have zipped data?
+                    if (HttpReturnCOntent == "gzip")
+                    {
+                        s = new GZipInputStream(s);
+                    }
+                    else if (HttpReturnCOntent == "deflate")
+                    {
+                        s = new InflaterInputStream(s);
+                    }
                 }
-                else if (HttpReturnCOntent == "deflate")
-                {
-                    s = new InflaterInputStream(s);
-                }
-            }
 
 
-            // lets read the stream
-            if(ReadStream(s)) 
-            {
-                // when finished call RssFeedReadFinish 
-                // with this object in event
-                readFinishHandler(new FeedEventArgs(this));
+                // lets read the stream
+                if(ReadStream(s)) 
+                {
+                    // when finished call RssFeedReadFinish 
+                    // with this object in event
+                    readFinishHandler(new FeedEventArgs(this));
+                }
             }
-            // Frees the connection; unclosed responses use up the connections to one server.
-            myResp.Close();
+            finally
+            {
+                myResp.Close();
+            }
         }
         
         /// <summary>
@@ -329,7 +340,7 @@ namespace RSSFeed
 					channelXPath = "rss20:" + "channel" + " | " + "channel";
 					// The rss20 prefix must always be defined, otherwise SelectNodes throws on the
 					// "rss20:channel" part of the XPath.
-					string ns = xRssDoc.NamespaceURI;	
+					string ns = root.NamespaceURI;	
 					if (ns != String.Empty)
 						manager.AddNamespace("rss20" , ns);
 					else
@@ -373,9 +384,9 @@ namespace RSSFeed
 							// after some items only reaches the later ones.
 							temp["date"] = time;
 
-							// Every child is cast to XmlElement. A comment or non-whitespace text
-							// child inside an item throws InvalidCastException.
-							foreach(XmlElement node in n.ChildNodes) 
+							// Only element children are read; comments, processing instructions and
+							// text inside an item are skipped.
+							foreach(XmlElement node in n.SelectNodes("*")) 
 							{
 								// Field keys are lower-cased local names, so "dc:date" and "date"
 								// share the key "date".
@@ -414,7 +425,7 @@ namespace RSSFeed
 									RssHeader temp = new RssHeader();
 									temp["date"] = time;
 
-									foreach (XmlElement node in xmlNode.ChildNodes) 
+									foreach (XmlElement node in xmlNode.SelectNodes("*")) 
 									{
 										temp[node.LocalName.ToLower()] = node.InnerText;
 									}
@@ -439,7 +450,7 @@ namespace RSSFeed
 							RssHeader temp = new RssHeader();
 							temp["date"] = time;
 							
-							foreach(XmlElement node in n.ChildNodes) 
+							foreach(XmlElement node in n.SelectNodes("*")) 
 							{
 								temp[node.LocalName.ToLower()] = node.InnerText;
 							}

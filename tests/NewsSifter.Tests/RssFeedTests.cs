@@ -1,6 +1,8 @@
 using System.IO;
 using System.IO.Compression;
 using System.Text;
+using System.Threading.Tasks;
+using System.Xml;
 using ICSharpCode.SharpZipLib.Zip.Compression.Streams;
 using RSSFeed;
 using Xunit;
@@ -45,6 +47,49 @@ namespace NewsSifter.Tests
             Assert.Equal("Film festival announces lineup", feed[1].Title);
             Assert.Equal("2026-12-11", feed[0, "date"]);
             Assert.Equal("Feed has no summary", feed[0].Description);
+        }
+
+        [Fact]
+        public void ACommentInsideAnItemIsSkipped()
+        {
+            RssFeed feed = new RssFeed("http://127.0.0.1/comment.xml");
+
+            Assert.True(feed.ReadStream(new MemoryStream(Encoding.UTF8.GetBytes(
+                "<rss><channel><item><!-- from the wire --><title>Comet</title></item></channel></rss>"))));
+
+            Assert.Equal("Comet", feed[0].Title);
+        }
+
+        [Fact]
+        public void AFileThatIsNoShortcutIsReportedAndLeavesAnEmptyFeed()
+        {
+            string path = Path.Combine(TestSupport.NewWorkingFolder(), "Notes.url");
+            File.WriteAllText(path, "[DEFAULT]\r\nURL=http://127.0.0.1/rss.xml\r\n");
+            RssFeed feed = null;
+
+            UiThread.Post(() => feed = new RssFeed(path, true));
+
+            Assert.EndsWith("Invalid shortcut!", ProgramRun.AnswerMessageBox("OK"));
+            TestSupport.WaitUntil(() => feed != null);
+            Assert.Equal(0, feed.Length);
+        }
+
+        [Fact]
+        public void GetHeadersFreesTheConnectionWhenAFeedCannotBeRead()
+        {
+            using (FeedServer server = new FeedServer())
+            {
+                RssFeed broken = new RssFeed(server.Add("broken.xml", "<rss></channel>" + new string(' ', 100000)));
+                RssFeed feed = new RssFeed(server.Add("rss20.xml", TestSupport.SampleFeed("rss20.xml")));
+
+                Assert.True(Task.Run(() =>
+                {
+                    for (int i = 0; i < 3; i++)
+                        Assert.Throws<XmlException>(() => broken.GetHeaders());
+                    feed.GetHeaders();
+                }).Wait(10000), "a request waited for a connection");
+                Assert.Equal(3, feed.Length);
+            }
         }
 
         [Fact]
