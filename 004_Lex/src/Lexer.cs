@@ -12,12 +12,12 @@ namespace Lex
 		/// <summary>
 		/// Test input buffer
 		/// </summary>
-		protected static string Buffer;
+		protected string Buffer;
 
 		/// <summary>
 		/// Current word being broken down
 		/// </summary>
-		protected static string wordBuffer;
+		protected string wordBuffer;
 
 		/// <summary>
 		/// Current character we're inspecting
@@ -96,8 +96,7 @@ namespace Lex
 		/// <returns>the input string without its HTML tags and symbols</returns>
 		public string HtmlStrip(string Input)
 		{
-			// Buffer is static, so every Lexer instance shares this input, and Tokinize overwrites
-			// it after this call returns.
+			// Tokinize overwrites Buffer after this call returns.
 			Buffer = Input;
 			string[] Result = { "" };
 			int state = 0;
@@ -290,7 +289,7 @@ namespace Lex
 		protected bool BadString(string TestString)
 		{
 			string[] BadList = {
-				"i", "you", "me", "us", "thay", "them", "it",
+				"i", "you", "me", "us", "they", "them", "it",
 			    "thing", "there", "that", "this", "a",
 			    "the", "of", "from", "have", "having", "been",
 			    "not", "may", "to", "too", "an", "is", "and",
@@ -301,7 +300,7 @@ namespace Lex
 			    "yourself", "those", "neither", "instead", "came", "did", 
 			    "do", "doing", "doer", "which", "sure", "between", "also", "he", "she", 
 			    "its", "very", "does", "most", "since", "should", "would", "must",
-				"when", "on", "wll" };
+				"when", "on", "will" };
 
 			// The match is exact and case-sensitive. Callers pass lower-cased, rooted text.
 			foreach (string bad in BadList)
