@@ -137,9 +137,10 @@ namespace NewsSifter
             try
             {
                 IFormatter formatter = new SoapFormatter();
-                Stream stream = new FileStream("options.ini", FileMode.Open, FileAccess.ReadWrite, FileShare.Read);
-                                
-                object[] values = (object[])formatter.Deserialize(stream);
+                object[] values;
+                // Closed however reading ends, so a damaged file can still be written over.
+                using (Stream stream = new FileStream("options.ini", FileMode.Open, FileAccess.ReadWrite, FileShare.Read))
+                    values = (object[])formatter.Deserialize(stream);
                 AutoDial = (bool) values[0];
                 Filtered = (bool) values[1];
                 AutoGetHeaders = (bool)values[2];
@@ -149,7 +150,6 @@ namespace NewsSifter
                 object[] obj = (object[])values[6];
                 CatListBox.Items.Clear();
                 CatListBox.Items.AddRange(obj);
-                stream.Close();
                 OnApply();
             }
             catch{}

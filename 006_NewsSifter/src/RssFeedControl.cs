@@ -174,12 +174,12 @@ namespace NewsSifter
                     if (item.Tag is RssLVItem)
                         OnDontLike(new EventArgs<RssHeader>((item.Tag as RssLVItem).RssHeader));
                 }
-            }
-            // After any key, the first row is selected when rows exist. That raises
-            // SelectedIndexChanged and so ShowSummary.
-            if (listView1.Items.Count > 0)
-            {
-                listView1.Items[0].Selected = true;
+                // After a Delete, the first row is selected when rows exist. That raises
+                // SelectedIndexChanged and so ShowSummary.
+                if (listView1.Items.Count > 0)
+                {
+                    listView1.Items[0].Selected = true;
+                }
             }
         }
 

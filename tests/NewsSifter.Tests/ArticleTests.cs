@@ -84,6 +84,10 @@ namespace NewsSifter.Tests
             {
                 ListView list = run.Control<ListView>("listView1");
                 TreeView tree = run.Control<TreeView>("_categoryTree");
+                // A key other than Delete leaves the selection where it is.
+                Select(run, 1);
+                run.Do(() => ProgramRun.Raise(list, "OnKeyDown", new KeyEventArgs(Keys.ShiftKey)));
+                Assert.True(run.Get(() => list.Items[1].Selected));
                 Select(run, 0);
 
                 run.Do(() => ProgramRun.Raise(list, "OnKeyDown", new KeyEventArgs(Keys.Delete)));
