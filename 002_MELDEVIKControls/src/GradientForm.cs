@@ -57,6 +57,8 @@ namespace MELDEVIK.Controls
 		public GradientForm()
 		{
 			InitializeComponent();
+			// A resize repaints the whole form, so the gradient is stretched rather than banded.
+			ResizeRedraw = true;
 		}
 
 		protected override void Dispose( bool disposing )
@@ -78,17 +80,17 @@ namespace MELDEVIK.Controls
 		#endregion
 
         /// <summary>
-        /// Base background painting is not called. The gradient runs to this.Height, the outer form
-        /// height, so the client area ends before EndGradientColor is fully reached.
+        /// Base background painting is not called. The gradient runs over the client area, so its
+        /// bottom edge reaches EndGradientColor.
         /// </summary>
         protected override void OnPaintBackground(PaintEventArgs e)
         {
             using (LinearGradientBrush brush = new LinearGradientBrush(new Point(0, 0),
-                                                              new Point(0, this.Height),
+                                                              new Point(0, this.ClientSize.Height),
                                                               StartGradientColor,
                                                               EndGradientColor))
             {
-                e.Graphics.FillRectangle(brush, 0, 0, this.Width, this.Height);
+                e.Graphics.FillRectangle(brush, this.ClientRectangle);
             }
         }
     }

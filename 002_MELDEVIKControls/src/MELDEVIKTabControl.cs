@@ -299,9 +299,11 @@ namespace MELDEVIK.Controls
             // strip.
             if (TabSpinners != null && Win32.IsWindowVisible(TabSpinners.Handle))
             {
+                // The window rectangle is in screen coordinates, its Width and Height holding the
+                // right and bottom edges.
                 Rectangle _rect;
-                Win32.GetClientRect(TabSpinners.Handle, out _rect);
-                Rectangle rSpinners = this.RectangleToClient(_rect);
+                Win32.GetWindowRect(TabSpinners.Handle, out _rect);
+                Rectangle rSpinners = this.RectangleToClient(Rectangle.FromLTRB(_rect.X, _rect.Y, _rect.Width, _rect.Height));
                 rSpinners.Height = this.DisplayRectangle.Y;
                 this.Invalidate(rSpinners);
             }
@@ -449,6 +451,12 @@ namespace MELDEVIK.Controls
                                     }
                                 }
                             }
+                        }
+                        // Leaving the tab straight from its close icon also ends the hover.
+                        else if (((MELDEVIKTabPage)tPage).CloseActive)
+                        {
+                            ((MELDEVIKTabPage)tPage).CloseActive = false;
+                            this.Refresh();
                         }
                     }
             }

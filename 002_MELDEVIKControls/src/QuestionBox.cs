@@ -73,10 +73,12 @@ namespace MELDEVIK.Controls
         {
             // The text box contents are returned however the dialog was closed, including the
             // close box, so there is no separate cancel result. ShowDialog hides the form rather
-            // than disposing it, so Answer can still be read.
-            QuestionBox qb = new QuestionBox(title, question, answer);
-            qb.ShowDialog();
-            return qb.Answer;
+            // than disposing it, so Answer is read before the form is disposed.
+            using (QuestionBox qb = new QuestionBox(title, question, answer))
+            {
+                qb.ShowDialog();
+                return qb.Answer;
+            }
         }
         #endregion
 

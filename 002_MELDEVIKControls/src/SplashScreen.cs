@@ -86,8 +86,8 @@ namespace MELDEVIK.Controls
         private SplashScreen()
         {
             _splashScreen = new form();
-            // The form is created once and reused for every show. It starts fully transparent so
-            // it fades in rather than appearing at once.
+            // Each show gets a fresh form, made when the one before has closed. It starts fully
+            // transparent so it fades in rather than appearing at once.
             _splashScreen.Opacity = 0.0;
         }
         #endregion
@@ -100,19 +100,23 @@ namespace MELDEVIK.Controls
         public void ShowSplashScreen(Form owner)
         {
             // A call while the splash thread is still running starts no new thread. It only clears
-            // a pending close, so the fade turns back up.
-            _closing = false;
-            _owner = owner;
-
-            if (_workThread == null)
+            // a pending close, so the fade turns back up, or the thread shows the splash again
+            // once its fade-out has ended.
+            lock (this)
             {
-                _workThread = new Thread(ShowForm);
+                _closing = false;
+                _owner = owner;
 
-                // Background, so this thread never keeps the process alive. STA is required to run
-                // a Windows Forms dialog on it.
-                _workThread.IsBackground = true;
-                _workThread.SetApartmentState(ApartmentState.STA);
-                _workThread.Start();
+                if (_workThread == null)
+                {
+                    _workThread = new Thread(ShowForm);
+
+                    // Background, so this thread never keeps the process alive. STA is required to
+                    // run a Windows Forms dialog on it.
+                    _workThread.IsBackground = true;
+                    _workThread.SetApartmentState(ApartmentState.STA);
+                    _workThread.Start();
+                }
             }
 
         }
@@ -132,12 +136,28 @@ namespace MELDEVIK.Controls
         private void ShowForm()
         {
             // Created on this thread so Tick runs here, inside the message loop that ShowDialog
-            // runs.
-            _animationTimer = new System.Windows.Forms.Timer();
+            // runs. It keeps the interval set on the timer before it.
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+            timer.Interval = _animationTimer.Interval;
+            _animationTimer = timer;
             _animationTimer.Tick += new EventHandler(AnimationTimer_Tick);
             _animationTimer.Start();
             
             _splashScreen.ShowDialog();
+
+            lock (this)
+            {
+                // The closed form's window belongs to this thread, which ends here, so the next
+                // show gets a fresh form.
+                _splashScreen.Dispose();
+                _splashScreen = new form();
+                _splashScreen.Opacity = 0.0;
+                // Clearing _workThread lets a later ShowSplashScreen start a fresh thread; a show
+                // asked for while the fade-out was ending starts one now.
+                _workThread = null;
+                if (!_closing)
+                    ShowSplashScreen(_owner);
+            }
         }
 
         private void AnimationTimer_Tick(object sender, EventArgs e)
@@ -157,9 +177,7 @@ namespace MELDEVIK.Controls
                         _splashScreen.Close();
                         
                         _animationTimer.Tick -= new EventHandler(AnimationTimer_Tick);
-                        _animationTimer = null;
-                        // Clearing _workThread lets a later ShowSplashScreen start a fresh thread.
-                        _workThread = null;
+                        _animationTimer.Dispose();
 
                         _owner = null;
                     }
