@@ -115,7 +115,7 @@ namespace Funct
 			add
 			{
 				// Locking this serializes subscription changes; OnFeedFinished reads the field
-				// without the lock.
+				// once, without the lock.
 				lock(this)
 				{
 					feedFinishedHandlers += value;
@@ -132,8 +132,9 @@ namespace Funct
 
 		protected virtual void OnFeedFinished(FeedEventArgs args, ArrayList items)
 		{
-			if (feedFinishedHandlers != null)
-				feedFinishedHandlers(args, items);
+			ArticlesToAdd handlers = feedFinishedHandlers;
+			if (handlers != null)
+				handlers(args, items);
 		}
 
 
@@ -494,13 +495,15 @@ namespace Funct
 			else
 				dif = 0;
 
-			foreach(string s in words)
+			lock (data)
 			{
-				// Weights are changed one word at a time outside the lock on data, so the sum read
-				// here can include concurrent changes. A word repeated in the text is counted once
-				// per occurrence.
-				data.ModifyMag(s, 1);
-				meanDif+=data.FindWord(s);
+				foreach(string s in words)
+				{
+					// Weights are changed under the lock on data, so a scoring batch never sees
+					// them half done. A word repeated in the text is counted once per occurrence.
+					data.ModifyMag(s, 1);
+					meanDif+=data.FindWord(s);
+				}
 			}
 
 			// Same sign reduction as in RssFeedReadThread, so stored meanDif is -1, 0 or 1.
@@ -555,10 +558,13 @@ namespace Funct
 				// decrement the words by one for each occurance
 				// at teh same time get the total word weights so that we can 
 				// store it away in the db
-				foreach(string s in words)
+				lock (data)
 				{
-					data.ModifyMag(s, -1);
-					meanDif+=data.FindWord(s);
+					foreach(string s in words)
+					{
+						data.ModifyMag(s, -1);
+						meanDif+=data.FindWord(s);
+					}
 				}
 
 				if (meanDif == 0)
@@ -600,9 +606,13 @@ namespace Funct
 			string[] words = l.Tokinize(item.Title + item.Description);
 			string catagory = ap.cat;
 
-			foreach(string s in words)
+			// Under the lock on data, so two assignments sharing a word never lose an increment.
+			lock (data)
 			{
-				this.UpdateWord(s, catagory);
+				foreach(string s in words)
+				{
+					this.UpdateWord(s, catagory);
+				}
 			}
 		}
 
