@@ -87,138 +87,129 @@ namespace DataBase
 
 			// A failure while opening or loading is passed on to the caller, so no half set up
 			// database is used.
-			try
-			{
-				this.database.Open( );
+			this.database.Open( );
 
-				this.dataset = new DataSet();
-				this.wordTable = new DataTable("Words");
-				this.articleTable = new DataTable("Articles");
+			this.dataset = new DataSet();
+			this.wordTable = new DataTable("Words");
+			this.articleTable = new DataTable("Articles");
 
-				this.wordAdapter = new OleDbDataAdapter( "SELECT * FROM Words", this.database);
-				this.wordAdapter.TableMappings.Add("Words", "Words");
-				this.wordAdapter.Fill( this.wordTable );
+			this.wordAdapter = new OleDbDataAdapter( "SELECT * FROM Words", this.database);
+			this.wordAdapter.TableMappings.Add("Words", "Words");
+			this.wordAdapter.Fill( this.wordTable );
 
-				this.articleAdapter = new OleDbDataAdapter( "SELECT * FROM Articles", this.database);
-				this.articleAdapter.TableMappings.Add("Articles", "Articles");
-				this.articleAdapter.Fill( this.articleTable );
+			this.articleAdapter = new OleDbDataAdapter( "SELECT * FROM Articles", this.database);
+			this.articleAdapter.TableMappings.Add("Articles", "Articles");
+			this.articleAdapter.Fill( this.articleTable );
 
-				// Both tables must be in the dataset because Update(dataset, "Words") and
-				// Update(dataset, "Articles") locate them by these names.
-				this.dataset.Tables.Add(this.articleTable);
-				this.dataset.Tables.Add(this.wordTable);
+			// Both tables must be in the dataset because Update(dataset, "Words") and
+			// Update(dataset, "Articles") locate them by these names.
+			this.dataset.Tables.Add(this.articleTable);
+			this.dataset.Tables.Add(this.wordTable);
 
 
 
-				// Create all the commands
-				// Article Commands
+			// Create all the commands
+			// Article Commands
 
-				#region Article Commands
+			#region Article Commands
 
-				// Select
-				this.articleAdapter.SelectCommand = new OleDbCommand(
-					"SELECT * FROM Articles WHERE ID = ?", this.database);
-				// OLE DB uses positional "?" markers, so parameters must be added in the exact
-				// order the markers appear in the SQL; the names are not matched.
-				this.articleAdapter.SelectCommand.Parameters.Add(
-					"@ID", OleDbType.VarChar, 50, "ID");
+			// Select
+			this.articleAdapter.SelectCommand = new OleDbCommand(
+				"SELECT * FROM Articles WHERE ID = ?", this.database);
+			// OLE DB uses positional "?" markers, so parameters must be added in the exact
+			// order the markers appear in the SQL; the names are not matched.
+			this.articleAdapter.SelectCommand.Parameters.Add(
+				"@ID", OleDbType.VarChar, 50, "ID");
 
-				//Update
-				this.articleAdapter.UpdateCommand = new OleDbCommand(
-					"UPDATE Articles SET "
-					+ "Liked = ?, "
-					+ "LikenessMagnitude = ?, "
-					+ "IsComplex = ?, "
-					+ "CategoryID = ? "
-					+ "WHERE ID = ?", this.database);
-				// The order here mirrors the SET list and then the WHERE clause: Liked,
-				// LikenessMagnitude, IsComplex, CategoryID, ID.
-				this.articleAdapter.UpdateCommand.Parameters.Add(
-					"@Liked", OleDbType.Integer, 10, "Liked");
-				this.articleAdapter.UpdateCommand.Parameters.Add(
-					"@LikenessMagnitude", OleDbType.Integer, 10, "LikenessMagnitude");
-				this.articleAdapter.UpdateCommand.Parameters.Add(
-					"@IsComplex", OleDbType.Integer, 10, "IsComplex");
-				this.articleAdapter.UpdateCommand.Parameters.Add(
-					"@CategoryID", OleDbType.VarChar, 10, "CategoryID");
-				this.articleAdapter.UpdateCommand.Parameters.Add(
-					"@ID", OleDbType.VarChar, 50, "ID");
+			//Update
+			this.articleAdapter.UpdateCommand = new OleDbCommand(
+				"UPDATE Articles SET "
+				+ "Liked = ?, "
+				+ "LikenessMagnitude = ?, "
+				+ "IsComplex = ?, "
+				+ "CategoryID = ? "
+				+ "WHERE ID = ?", this.database);
+			// The order here mirrors the SET list and then the WHERE clause: Liked,
+			// LikenessMagnitude, IsComplex, CategoryID, ID.
+			this.articleAdapter.UpdateCommand.Parameters.Add(
+				"@Liked", OleDbType.Integer, 10, "Liked");
+			this.articleAdapter.UpdateCommand.Parameters.Add(
+				"@LikenessMagnitude", OleDbType.Integer, 10, "LikenessMagnitude");
+			this.articleAdapter.UpdateCommand.Parameters.Add(
+				"@IsComplex", OleDbType.Integer, 10, "IsComplex");
+			this.articleAdapter.UpdateCommand.Parameters.Add(
+				"@CategoryID", OleDbType.VarChar, 10, "CategoryID");
+			this.articleAdapter.UpdateCommand.Parameters.Add(
+				"@ID", OleDbType.VarChar, 50, "ID");
 
-				// Delete
-				this.articleAdapter.DeleteCommand = new OleDbCommand(
-					"DELETE FROM Articles WHERE ID = ?", this.database);
-				this.articleAdapter.DeleteCommand.Parameters.Add(
-					"@ID", OleDbType.VarChar, 50, "ID");
+			// Delete
+			this.articleAdapter.DeleteCommand = new OleDbCommand(
+				"DELETE FROM Articles WHERE ID = ?", this.database);
+			this.articleAdapter.DeleteCommand.Parameters.Add(
+				"@ID", OleDbType.VarChar, 50, "ID");
 
-				// Insert
-				this.articleAdapter.InsertCommand = new OleDbCommand(
-					"INSERT INTO Articles(ID, Liked, LikenessMagnitude, IsComplex, CategoryID) VALUES (?, ?, ?, ?, ?)",
-					this.database);
-				this.articleAdapter.InsertCommand.Parameters.Add(
-					"@ID", OleDbType.VarChar, 50, "ID");
-				this.articleAdapter.InsertCommand.Parameters.Add(
-					"@Liked", OleDbType.Integer, 10, "Liked");
-				this.articleAdapter.InsertCommand.Parameters.Add(
-					"@LikenessMagnitude", OleDbType.Integer, 10, "LikenessMagnitude");
-				this.articleAdapter.InsertCommand.Parameters.Add(
-					"@IsComplex", OleDbType.Integer, 10, "IsComplex");
-				this.articleAdapter.InsertCommand.Parameters.Add(
-					"@CategoryID", OleDbType.VarChar, 10, "CategoryID");
-
-
-
-				#endregion
-
-				// Word Commands
-				#region Word Commands
-
-				// Select
-				this.wordAdapter.SelectCommand = new OleDbCommand(
-					"SELECT * FROM Words WHERE Name = ?", this.database);
-				this.wordAdapter.SelectCommand.Parameters.Add(
-					"@Name", OleDbType.VarChar, 50, "Name");
-
-				// Update
-				this.wordAdapter.UpdateCommand = new OleDbCommand(
-					"UPDATE Words SET "
-					+ "Magnitude = ?, "
-					+ "Categories = ? "
-					+ " WHERE Name = ?", this.database);
-				// Order mirrors the SQL: Magnitude, Categories, then Name for the WHERE clause.
-				this.wordAdapter.UpdateCommand.Parameters.Add(
-					"@Magnitude", OleDbType.Integer, 10, "Magnitude");
-				this.wordAdapter.UpdateCommand.Parameters.Add(
-					"@Categories", OleDbType.LongVarChar, 65255, "Categories");
-				this.wordAdapter.UpdateCommand.Parameters.Add(
-					"@Name", OleDbType.VarChar, 50, "Name");
-
-				// Delete
-				this.wordAdapter.DeleteCommand = new OleDbCommand(
-					"DELETE FROM Words WHERE Name = ?", this.database);
-				this.wordAdapter.DeleteCommand.Parameters.Add(
-					"@Name", OleDbType.VarChar, 50, "Name");
-
-				//insert
-				this.wordAdapter.InsertCommand = new OleDbCommand(
-					"INSERT INTO Words (Name, Magnitude, Categories) VALUES (?, ?, ?)",
-					this.database);
-				this.wordAdapter.InsertCommand.Parameters.Add(
-					"@Name", OleDbType.VarChar, 50, "Name");
-				this.wordAdapter.InsertCommand.Parameters.Add(
-					"@Magnitude", OleDbType.Integer, 10, "Magnitude");
-				this.wordAdapter.InsertCommand.Parameters.Add(
-					"@Categories", OleDbType.LongVarChar, 65255, "Categories");
+			// Insert
+			this.articleAdapter.InsertCommand = new OleDbCommand(
+				"INSERT INTO Articles(ID, Liked, LikenessMagnitude, IsComplex, CategoryID) VALUES (?, ?, ?, ?, ?)",
+				this.database);
+			this.articleAdapter.InsertCommand.Parameters.Add(
+				"@ID", OleDbType.VarChar, 50, "ID");
+			this.articleAdapter.InsertCommand.Parameters.Add(
+				"@Liked", OleDbType.Integer, 10, "Liked");
+			this.articleAdapter.InsertCommand.Parameters.Add(
+				"@LikenessMagnitude", OleDbType.Integer, 10, "LikenessMagnitude");
+			this.articleAdapter.InsertCommand.Parameters.Add(
+				"@IsComplex", OleDbType.Integer, 10, "IsComplex");
+			this.articleAdapter.InsertCommand.Parameters.Add(
+				"@CategoryID", OleDbType.VarChar, 10, "CategoryID");
 
 
 
-				#endregion
+			#endregion
 
-			}
+			// Word Commands
+			#region Word Commands
 
-			catch
-			{
-				throw;
-			}
+			// Select
+			this.wordAdapter.SelectCommand = new OleDbCommand(
+				"SELECT * FROM Words WHERE Name = ?", this.database);
+			this.wordAdapter.SelectCommand.Parameters.Add(
+				"@Name", OleDbType.VarChar, 50, "Name");
+
+			// Update
+			this.wordAdapter.UpdateCommand = new OleDbCommand(
+				"UPDATE Words SET "
+				+ "Magnitude = ?, "
+				+ "Categories = ? "
+				+ " WHERE Name = ?", this.database);
+			// Order mirrors the SQL: Magnitude, Categories, then Name for the WHERE clause.
+			this.wordAdapter.UpdateCommand.Parameters.Add(
+				"@Magnitude", OleDbType.Integer, 10, "Magnitude");
+			this.wordAdapter.UpdateCommand.Parameters.Add(
+				"@Categories", OleDbType.LongVarChar, 65255, "Categories");
+			this.wordAdapter.UpdateCommand.Parameters.Add(
+				"@Name", OleDbType.VarChar, 50, "Name");
+
+			// Delete
+			this.wordAdapter.DeleteCommand = new OleDbCommand(
+				"DELETE FROM Words WHERE Name = ?", this.database);
+			this.wordAdapter.DeleteCommand.Parameters.Add(
+				"@Name", OleDbType.VarChar, 50, "Name");
+
+			//insert
+			this.wordAdapter.InsertCommand = new OleDbCommand(
+				"INSERT INTO Words (Name, Magnitude, Categories) VALUES (?, ?, ?)",
+				this.database);
+			this.wordAdapter.InsertCommand.Parameters.Add(
+				"@Name", OleDbType.VarChar, 50, "Name");
+			this.wordAdapter.InsertCommand.Parameters.Add(
+				"@Magnitude", OleDbType.Integer, 10, "Magnitude");
+			this.wordAdapter.InsertCommand.Parameters.Add(
+				"@Categories", OleDbType.LongVarChar, 65255, "Categories");
+
+
+
+			#endregion
 
 		}
 
