@@ -292,7 +292,7 @@ namespace DataBase
 			DataRow[] result;
 			// attrib is inserted unescaped as a column name, so it must name an Articles column;
 			// only the value is escaped.
-			result = this.articleTable.Select("Liked = 1 AND " + attrib + " = '" + EscapeFilterValue((val).ToString ()) + "'");
+			result = this.articleTable.Select("Liked = 1 AND " + attrib + " = '" + EscapeFilterValue(val.ToString()) + "'");
 
 			return result.Length;
 		}
@@ -300,7 +300,7 @@ namespace DataBase
 		public int NotLikedAndAttrib (string attrib, object val)
 		{
 			DataRow[] result;
-			result = this.articleTable.Select("Liked = 0 AND " + attrib + " = '" + EscapeFilterValue((val).ToString ()) + "'");
+			result = this.articleTable.Select("Liked = 0 AND " + attrib + " = '" + EscapeFilterValue(val.ToString()) + "'");
 
 			return result.Length;
 		}
@@ -391,17 +391,12 @@ namespace DataBase
 		/// </summary>
 		public void ModifyMag(string word, int learnRate)
 		{
-			int nit;
-
 			DataRow[] result = wordTable.Select("Name = '" + EscapeFilterValue(word) + "'");
 
 			// Each matching row gets learnRate added, so a negative learnRate lowers the weight.
 			for(int i = 0; i < result.Length; ++i)
 			{
-				nit = (int)result[i]["Magnitude"];
-				nit += learnRate;
-
-				result[i]["Magnitude"] = nit;
+				result[i]["Magnitude"] = (int)result[i]["Magnitude"] + learnRate;
 			}
 
 			if(!this.batchUpdate)
@@ -432,7 +427,7 @@ namespace DataBase
 		/// </summary>
 		public System.Collections.ArrayList GetCategoryWeights(string word)
 		{
-			System.Collections.ArrayList	getPass;
+			System.Collections.ArrayList	categoryWeights;
 			System.Text.StringBuilder		id,
 											weight;
 
@@ -447,25 +442,25 @@ namespace DataBase
 			if(result == null || result.Length == 0)
 				return new System.Collections.ArrayList(0);
 
-			string gotten = result[0]["Categories"] as string;
+			string categories = result[0]["Categories"] as string;
 
 			CategoryWeight cw;
 
-			getPass = new System.Collections.ArrayList();
+			categoryWeights = new System.Collections.ArrayList();
 
 			bool equalRead = false;
 
 			// Categories is stored as "id=weight," pairs, each ending in a comma, e.g.
 			// "3=12,7=-4," gives (3,12) and (7,-4). A pair with no trailing comma is dropped, and
 			// an empty or non-numeric weight makes Int32.Parse throw.
-			foreach(char c in gotten)
+			foreach(char c in categories)
 			{
 				if(c == ',')
 				{
 					//we're moving on, we can add to the array list
 					equalRead = false;
 					cw = new CategoryWeight(id.ToString(), Int32.Parse(weight.ToString()));
-					getPass.Add(cw);
+					categoryWeights.Add(cw);
 
 					id.Remove(0, id.Length);
 					weight.Remove(0, weight.Length);
@@ -490,7 +485,7 @@ namespace DataBase
 				}
 			}
 
-			return getPass;
+			return categoryWeights;
 		}
 
 		/// <summary>
