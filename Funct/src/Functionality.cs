@@ -18,12 +18,12 @@ namespace Funct
 		private struct ArticalPrams
 		{
 			public string cat;
-			public RSSFeed.RssHeader state;
+			public RSSFeed.RssHeader header;
 
-			public ArticalPrams(string catin, RssHeader statein)
+			public ArticalPrams(string catin, RssHeader headerin)
 			{
 				cat = catin;
-				state = statein;
+				header = headerin;
 			}		
 		};
 
@@ -199,7 +199,7 @@ namespace Funct
 			
 			// The scoring runs on a pool thread, so FeedFinished handlers are called off the UI
 			// thread and must marshal before touching controls.
-			ThreadPool.QueueUserWorkItem(new WaitCallback(this.RssFeedReadThread), (object) e);
+			ThreadPool.QueueUserWorkItem(new WaitCallback(this.RssFeedReadThread), e);
 
 		}
 
@@ -249,8 +249,7 @@ namespace Funct
 					NBC.classifier nbc = new classifier(data);
 					// Pass to the the Lexer
 					string[] words = l.Tokinize(o.Description + o.Title);
-					string cat = "";
-					cat = nbc.ArticalCatagoryClassify(words, data);
+					string cat = nbc.ArticalCatagoryClassify(words, data);
 					// sum up the likes and dislike
 
 					int i=0;
@@ -353,7 +352,7 @@ namespace Funct
 			RssFeed[] f = new RssFeed[Feeds.Count];
 			for (int i=0; i < Feeds.Count; i++)
 			{
-				f[i] = (RssFeed) Feeds[i];
+				f[i] = Feeds[i];
 			}
 			GetHeaders(f);
 
@@ -507,12 +506,9 @@ namespace Funct
 			}
 
 			// Same sign reduction as in RssFeedReadThread, so stored meanDif is -1, 0 or 1.
-			if (meanDif == 0)
-				meanDif = 0;
-			else
-				if (meanDif > 0)
+			if (meanDif > 0)
 				meanDif = 1;
-			else
+			else if (meanDif < 0)
 				meanDif = -1;
 
 
@@ -567,13 +563,10 @@ namespace Funct
 					}
 				}
 
-				if (meanDif == 0)
-					meanDif = 0;
-				else
-					if (meanDif > 0)
-						meanDif = 1;
-					else
-						meanDif = -1;
+				if (meanDif > 0)
+					meanDif = 1;
+				else if (meanDif < 0)
+					meanDif = -1;
 
 				lock (data)
 				{
@@ -596,7 +589,7 @@ namespace Funct
 
 			
 			// try and convert the passed object to a RssHeader
-			RssHeader item = ap.state;
+			RssHeader item = ap.header;
 
 			// something went wrong and we let it pass silently.
 			if (item == null)
@@ -624,7 +617,7 @@ namespace Funct
 		/// </summary>
 		public void UpdateWord(string word, string catagory)
 		{
-			ArrayList catWeights = new ArrayList(); ;
+			ArrayList catWeights = new ArrayList();
 			bool found = false;
 			CategoryWeight cw = new CategoryWeight();
 			int place = 0;
@@ -678,15 +671,13 @@ namespace Funct
 
 		public static bool  InternetIsConnected()
 		{
-			IntPtr ptr = new IntPtr(0);
-			return InternetGetConnectedState(ptr ,0);
+			return InternetGetConnectedState(IntPtr.Zero, 0);
 		}
 
 		public static bool InternetConnect()
 		{
-			IntPtr ptr = new IntPtr(0);
 			// Flag 1 is passed through to InternetAutodial with no parent window.
-			return InternetAutodial(1 ,ptr);
+			return InternetAutodial(1, IntPtr.Zero);
 		}
 
 		public static bool InternetDisconnect()
