@@ -30,8 +30,7 @@ namespace NBC
 		{
 			 // m-estimate with m = 3 and prior aPriori = 0.5, so an unseen attribute never zeroes
 			 // the product. Example: 2 of 10 items gives (2+1.5)/13 ≈ 0.27; 0 of 0 gives 0.5.
-			 double prob =  (double)(num_ainv+3*aPriori)/(num_v+3);
-			return prob;
+			return (num_ainv+3*aPriori)/(num_v+3);
 		}
 
 		/// <summary>
@@ -54,7 +53,7 @@ namespace NBC
 		/// <param name="num_v">Total number of items in Vj</param>
 		/// <param name="population">Total number of items</param>
 		/// <returns></returns>
-		protected int Basye(int[][] num_ainv, int[] num_v, int population)
+		protected int Bayes(int[][] num_ainv, int[] num_v, int population)
 		{
 			double product = 1;
 			double[] std_pj = new double[num_v.Length];
@@ -110,7 +109,7 @@ namespace NBC
 									 }};
 				// Index 0 is the liked class, matching the order of num_v and num_ainv built
 				// above.
-				if(Basye(num_ainv,num_v,data.TotalArticles())==0)//Liked the article given these attributes
+				if(Bayes(num_ainv,num_v,data.TotalArticles())==0)//Liked the article given these attributes
 					return true;
 				//else it was not liked
 				return false;
@@ -189,7 +188,7 @@ namespace NBC
 			// Empty words are skipped and contribute no categories.
 			if(word.Length >= 1)
 			{
-				ArrayList values = new ArrayList();
+				ArrayList values;
 				CategoryValue catval;
 				int total_weight = 0;
 				lock(data)
