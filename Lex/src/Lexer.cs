@@ -98,7 +98,7 @@ namespace Lex
 		{
 			// Tokinize overwrites Buffer after this call returns.
 			Buffer = Input;
-			string[] Result = { "" };
+			string result = "";
 			int state = 0;
 			// Start one before the first character, because advance() pre-increments and reads
 			// Buffer[0] first. An empty input makes advance() fail at once, and the result is "".
@@ -122,7 +122,7 @@ namespace Lex
 
 							state = 2;
 						}
-						else Result[0] += CurrentChar;
+						else result += CurrentChar;
 						break;
 
 					case 1: // wait until next > to return to main
@@ -142,7 +142,7 @@ namespace Lex
 						break;
 				}
 			}
-			return Result[0];
+			return result;
 		}
 
 
@@ -165,7 +165,7 @@ namespace Lex
 
             // Counts the characters of kept word and number tokens, measured before rooting. For
             // example, "walking" adds 7 although "walk" is stored.
-            int charvar = 0;
+            int charCount = 0;
 			int state = 0;
 			StringCollection collector = new StringCollection();
 			Buffer = HtmlStrip(item);
@@ -187,14 +187,14 @@ namespace Lex
 						{
 							   // We just found the bguilding blocks of a string
 							wordBuffer += CurrentChar;
-							charvar++;
+							charCount++;
 							state = 1;
 						}
 						else if (CurrentChar >= '0' && CurrentChar <= '9')
 						{
 							// We just the beginings of a year or fractional number
 							wordBuffer += CurrentChar;
-							charvar++;
+							charCount++;
 							state = 2;
 						}
 						break;
@@ -214,7 +214,7 @@ namespace Lex
 								CurrentChar = '.';
 
 							wordBuffer += CurrentChar;
-							charvar++;
+							charCount++;
 						}
 						else
 						if (CurrentChar == ' ' || // Alternatively show we're done building
@@ -231,7 +231,7 @@ namespace Lex
 							if (!BadString(makeRoot(wordBuffer)))
 								collector.Add(makeRoot(wordBuffer));
 							else
-								charvar -= wordBuffer.Length;
+								charCount -= wordBuffer.Length;
 						}
 						break;
 
@@ -241,7 +241,7 @@ namespace Lex
                         if (CurrentChar >= '0' && CurrentChar <= '9')
 						{
 							wordBuffer += CurrentChar;
-							charvar++;
+							charCount++;
 						}
 						else
 						if (CurrentChar == ' ' || // the is whitespace
@@ -265,7 +265,7 @@ namespace Lex
 				if (!BadString(makeRoot(wordBuffer)))
 					collector.Add(makeRoot(wordBuffer));
 				else
-					charvar -= wordBuffer.Length;
+					charCount -= wordBuffer.Length;
 			}
 			else if (state == 2)
 				collector.Add(wordBuffer);
@@ -274,7 +274,7 @@ namespace Lex
 			string[] ret = new String[collector.Count];
 			collector.CopyTo(ret,0);
 			// With no tokens the mean is 0, which avoids dividing by zero.
-			mean_word_length = collector.Count > 0 ? (float)charvar / collector.Count : 0;
+			mean_word_length = collector.Count > 0 ? (float)charCount / collector.Count : 0;
 			Buffer = "";
 
 			return ret;
