@@ -270,18 +270,18 @@ namespace RSSFeed
                 // get the stream
                 Stream s = myResp.GetResponseStream();
                 // get encoding-type
-                String HttpReturnCOntent = myResp.Headers["Content-Encoding"];
-                if (HttpReturnCOntent != null)
+                String contentEncoding = myResp.Headers["Content-Encoding"];
+                if (contentEncoding != null)
                 {
                     // Encoding names are compared in lower case, so "GZIP" also matches. Any other
                     // encoding is read as-is.
-                    HttpReturnCOntent = HttpReturnCOntent.ToLower();
+                    contentEncoding = contentEncoding.ToLower();
                     // do we have zipped data?
-                    if (HttpReturnCOntent == "gzip")
+                    if (contentEncoding == "gzip")
                     {
                         s = new GZipInputStream(s);
                     }
-                    else if (HttpReturnCOntent == "deflate")
+                    else if (contentEncoding == "deflate")
                     {
                         s = new InflaterInputStream(s);
                     }
@@ -354,15 +354,15 @@ namespace RSSFeed
 					return false;
 			}
 			
-			XmlNodeList chanelNodes = root.SelectNodes(channelXPath, manager);
+			XmlNodeList channelNodes = root.SelectNodes(channelXPath, manager);
 			
 			// check that we have one node
-			if ( chanelNodes == null || chanelNodes.Count == 0)
+			if ( channelNodes == null || channelNodes.Count == 0)
 			{
 				MessageBox.Show("Unable to find channel " + channelXPath);
 				return false;
 			}
-			else if (chanelNodes.Count > 1)
+			else if (channelNodes.Count > 1)
 			{
 				MessageBox.Show("Channel " + channelXPath + " had more than 1 node.");
 				return false;

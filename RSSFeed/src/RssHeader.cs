@@ -48,10 +48,10 @@ namespace RSSFeed
 		{
 			get
 			{
-				string s = this["title"] as string;
+				string s = this["title"];
 				// A missing item title falls back to channelTitle, and the result is null when
 				// neither key is set.
-				return s != null ? s : this["channelTitle"] as string;
+				return s != null ? s : this["channelTitle"];
 			}
 			set
 			{
@@ -70,12 +70,12 @@ namespace RSSFeed
 		{
 			get
 			{
-				string s = this["description"] as string;
+				string s = this["description"];
 				// An empty string counts as present here, so only a missing or null value moves on
 				// to the channel description.
 				if(s == null)
 				{
-					s = this["channelDescription"] as string;
+					s = this["channelDescription"];
 					if (s == null)
 					{
 						// This fixed text is returned but never stored, so the attribute table
@@ -98,10 +98,10 @@ namespace RSSFeed
 		{
 			get
 			{
-				string s = this["link"] as string;
+				string s = this["link"];
 				// A missing item link falls back to channelLink, and the result is null when
 				// neither is set.
-				return s != null ? s : this["channelLink"] as string;
+				return s != null ? s : this["channelLink"];
 			}
 			set
 			{
