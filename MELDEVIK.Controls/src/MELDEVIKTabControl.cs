@@ -104,7 +104,6 @@ namespace MELDEVIK.Controls
         protected virtual void PaintTabs(Graphics g)
         {
             int padLeft = 2;
-            int padRight = 0;
             int tabContentLength = 0;
             int width = this.Width;
 
@@ -301,9 +300,9 @@ namespace MELDEVIK.Controls
             {
                 // The window rectangle is in screen coordinates, its Width and Height holding the
                 // right and bottom edges.
-                Rectangle _rect;
-                Win32.GetWindowRect(TabSpinners.Handle, out _rect);
-                Rectangle rSpinners = this.RectangleToClient(Rectangle.FromLTRB(_rect.X, _rect.Y, _rect.Width, _rect.Height));
+                Rectangle windowRect;
+                Win32.GetWindowRect(TabSpinners.Handle, out windowRect);
+                Rectangle rSpinners = this.RectangleToClient(Rectangle.FromLTRB(windowRect.X, windowRect.Y, windowRect.Width, windowRect.Height));
                 rSpinners.Height = this.DisplayRectangle.Y;
                 this.Invalidate(rSpinners);
             }
