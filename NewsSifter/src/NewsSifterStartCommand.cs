@@ -43,8 +43,7 @@ namespace NewsSifter
             // 
             // _trayIcon
             // 
-            this._trayIcon.BalloonTipText = "An RSS aggregator that will filter and categorize articles based on user actions." +
-                "";
+            this._trayIcon.BalloonTipText = "An RSS aggregator that will filter and categorize articles based on user actions.";
             this._trayIcon.BalloonTipTitle = "News Sifter";
             // Links the menu to the icon so that right-clicking the tray icon opens it.
             this._trayIcon.ContextMenuStrip = this._trayMenu;
@@ -92,8 +91,7 @@ namespace NewsSifter
 
         private void exitToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ExitApplicationCommand AClickExitEvent = new ExitApplicationCommand();
-            AClickExitEvent.Do();
+            new ExitApplicationCommand().Do();
         }
 
         #region ICommand Members

@@ -203,9 +203,7 @@ namespace NewsSifter
                 if (xMove > SystemInformation.DragSize.Width || yMove > SystemInformation.DragSize.Height)
                 {
                     // Drags only a single selection, passing the row's Tag as the data.
-                    if (listView1.SelectedItems != null
-                        && listView1.SelectedItems.Count > 0
-                        && listView1.SelectedItems.Count == 1)
+                    if (listView1.SelectedItems.Count == 1)
                     {
                         _mouseDown = false;
                         DoDragDrop(listView1.SelectedItems[0].Tag, DragDropEffects.Move);
