@@ -147,9 +147,9 @@ namespace NewsSifter
                 AutoGetMinutes = (int)values[3]; 
                 MinimizeOnClose = (bool)values[4]; 
                 CategorizeResults = (bool) values[5];
-                object[] obj = (object[])values[6];
+                object[] categories = (object[])values[6];
                 CatListBox.Items.Clear();
-                CatListBox.Items.AddRange(obj);
+                CatListBox.Items.AddRange(categories);
                 OnApply();
             }
             catch{}
